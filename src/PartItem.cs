@@ -91,7 +91,7 @@ public class PartItem : MonoBehaviour {
         switch (type)
         {
             // Only FirTree records a purchase. Other types go straight to the rebuild below.
-            case CollectableItem.CollType.FirTree:
+            case CollectableItem.CollType.Firtree:
                 {
                     List<int> purchasedItems = new List<int>(Vars.TreePurchasedItems);
                     purchasedItems.Add(itemId);

@@ -51,7 +51,7 @@ public class ShopItem : MonoBehaviour {
         {
             // A QuickStart description shows the start level after one more skip pack: 1 + (pack +
             // 1) * 5. For example, pack 0 gives 6 and pack 2 gives 16.
-            if (item.t == GameSettings.ShopItemType.QuickStart)
+            if (item.t == GameSettings.PurchaseType.SkipLevelPack)
                 txtDecs.text = LocalizationManager.LocalizedText(item.d).Replace("*", (1 + (Vars.ShopSkipPack.Value + 1) * 5).ToString());
             else
                 txtDecs.text = LocalizationManager.LocalizedText(item.d).Replace("*", item.v.ToString());
@@ -91,7 +91,7 @@ public class ShopItem : MonoBehaviour {
 
         if (txtDecs != null)
         {
-            if (item.t == GameSettings.ShopItemType.QuickStart)
+            if (item.t == GameSettings.PurchaseType.SkipLevelPack)
                 txtDecs.text = LocalizationManager.LocalizedText(item.d).Replace("*", (1 + (Vars.ShopSkipPack.Value + 1) * 5).ToString());
             else
                 txtDecs.text = LocalizationManager.LocalizedText(item.d).Replace("*", item.v.ToString());

@@ -26,6 +26,7 @@ public class ViewAchievements : MonoView<ViewAchievements>
     public override void Show()
     {
         base.Show();
+        CheckAll();
         Analytics.LogScreen(Analytics.Screen.Achievements);
     }
 

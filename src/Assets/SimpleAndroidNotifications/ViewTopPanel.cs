@@ -248,7 +248,7 @@ public class ViewTopPanel : MonoView<ViewTopPanel> {
         var all = GamePlay.Instance.BoardCells(c => c.ColorId == cell.ColorId);
         float flyTime = 0.75f;
 
-        RectTransform rectTo = (curr == GameSettings.CurrencyType.Coins) ? rectCoins : rectDiamond;
+        RectTransform rectTo = (curr == GameSettings.CurrencyType.Coin) ? rectCoins : rectDiamond;
         rectTo.DOKill();
 
         var index = 0;
@@ -260,7 +260,7 @@ public class ViewTopPanel : MonoView<ViewTopPanel> {
             fly.rectTransform.localScale = Vector3.zero;
             fly.txt.text = $"{cellReward}";
             // Yellow for coins, light blue for diamonds.
-            fly.txt.color = (curr == GameSettings.CurrencyType.Coins) ? new Color32(255, 247, 32, 255) : new Color32(173, 207, 255, 255);
+            fly.txt.color = (curr == GameSettings.CurrencyType.Coin) ? new Color32(255, 247, 32, 255) : new Color32(173, 207, 255, 255);
             fly.SetActive(true).transform.DOScale(1.5f, 0.5f);
             int j = i;
             DOVirtual.DelayedCall(0.1f, () => {
