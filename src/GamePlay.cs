@@ -170,11 +170,11 @@ public class GamePlay : MonoBehaviour
         MonoView<ViewTopPanel>.Instance.AnimateAddScore(cell, GameSettings.Instance.colors[cell.ColorId].ct, offset, r, () =>
         {
             CheckCompleteSessionAchievement();
-            GPApi.SubmitLeadersLevel();
             GPApi.SubmitAchievevementCompleteLevel();
             GameEvent.OnScoreUpdate.Invoke(Vars.CoinsTotal.Value);
             GameEvent.OnDiamondsUpdate.Invoke(Vars.DiamondsTotal.Value);
             GameEvent.OnLevelCompete.Invoke(m_LevelNum, m_Time, Vars.CoinsTotal.Value);
+            GPApi.SubmitLeadersLevel();
         });
 
     }

@@ -72,6 +72,16 @@ public abstract class GameTest : IDisposable
         Actions.Wait(seconds);
     }
 
+    /// <summary>
+    /// Lets time pass until the condition holds, failing when it does not within the given seconds.
+    /// </summary>
+    protected static void WaitUntil(Func<bool> condition, float seconds = 60)
+    {
+        for (float t = 0; t < seconds && !condition(); t += 0.1f)
+            Wait(0.1f);
+        Assert.True(condition());
+    }
+
     protected static void Tap(string path)
     {
         Assert.Equal("", Actions.Do("tap " + path));

@@ -1,12 +1,11 @@
 using System.Globalization;
-using System.Linq;
 using Assets.SimpleAndroidNotifications;
-using GooglePlayGames;
 using UnityEngine;
 using Xunit;
 
 public class StartTests : GameTest
 {
+    // Job 1: a first launch takes the machine's language, schedules reminders, stores the version and shows the menu.
     [Fact]
     public void FirstLaunchSetsUpAndShowsTheMainMenu()
     {
@@ -18,8 +17,41 @@ public class StartTests : GameTest
         Assert.Equal(reminders + 10, NotificationManager.Scheduled.Count);
         Assert.Equal("1.0.0", Vars.AppVersion.Value);
         Assert.Equal("PAUSE", AudioManager.Instance.musicSource.clip.name);
-        Assert.True(MonoView<ViewMainMenu>.Instance.IsActive);
         Assert.Equal("1", Text("UI/TopPanel/Container/Level/Num"));
+        Assert.True(Shown("UI/MainMenu/Container/BtnPlay"));
+        Assert.False(Shown("UI/MainMenu/Container/BtnShop"));
+        Assert.False(MonoView<ViewTopPanel>.Instance.IsActive);
         Assert.Null(Object.FindObjectOfType<Splash>());
+    }
+
+    // Job 2: the menu shows the start level and time that purchases give, the best level, and the Play Games lists.
+    [Fact]
+    public void MainMenuShowsStartLevelBestLevelAndPlayGames()
+    {
+        Vars.ShopSkipPack.Value = 2;
+        Vars.ShopStartTime.Value = 10;
+        Vars.MaxLevelReached.Value = 7;
+        LaunchAfterTutorial();
+
+        Assert.Equal("11", Text("UI/TopPanel/Container/Level/Num"));
+        Assert.Equal("70.0", Text("UI/TopPanel/Container/Timer/Time"));
+        Assert.Equal("7", Text("UI/MainMenu/Container/MaxLevel/Value"));
+        Assert.True(Social.localUser.authenticated);
+        Tap("UI/MainMenu/Container/BtnLeaderboard");
+        Assert.Contains(log, l => l.StartsWith("[Play Games] Leaderboards"));
+    }
+
+    // Later starts: a stored version never goes down, an unsupported culture gives the default language, reminders are not added again.
+    [Fact]
+    public void LaterStartsKeepVersionLanguageAndReminders()
+    {
+        Vars.AppVersion.Value = "2.0.0";
+        Launch();
+        Assert.Equal("2.0.0", Vars.AppVersion.Value);
+        Assert.Equal("en", Vars.LanguageSelectedCode.Value);
+
+        int reminders = NotificationManager.Scheduled.Count;
+        Restart();
+        Assert.Equal(reminders, NotificationManager.Scheduled.Count);
     }
 }
