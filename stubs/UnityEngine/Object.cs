@@ -344,6 +344,7 @@ namespace UnityEngine
         object waitFor;
         float waitUntil;
         internal bool done;
+        internal int resumedFrame;
 
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
@@ -368,6 +369,7 @@ namespace UnityEngine
         /// </summary>
         internal void Resume()
         {
+            resumedFrame = Time.frameCount;
             try
             {
                 while (stack.Count > 0)

@@ -60,7 +60,7 @@ namespace UnityEngine
             {
                 if (co.owner.destroyed || !co.owner.gameObject.activeInHierarchy || co.done)
                     coroutines.Remove(co);
-                else if (co.Ready())
+                else if (co.resumedFrame != Time.frameCount && co.Ready())
                     co.Resume();
             }
             coroutines.RemoveAll(c => c.done);
