@@ -46,6 +46,9 @@ public class ShopItem : MonoBehaviour {
     /// </summary>
     void OnChangeLanguage(LanguageManager thisLanguageManager)
     {
+        // A tile of a purchase type with no items has no item to redraw.
+        if (item == null)
+            return;
         txtName.text = LocalizationManager.LocalizedText(item.n);
         if (txtDecs != null)
         {

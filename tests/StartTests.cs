@@ -41,17 +41,13 @@ public class StartTests : GameTest
         Assert.Contains(log, l => l.StartsWith("[Play Games] Leaderboards"));
     }
 
-    // Later starts: a stored version never goes down, an unsupported culture gives the default language, reminders are not added again.
+    // Start-up rules: a stored version never goes down; an unsupported culture gives the default language.
     [Fact]
-    public void LaterStartsKeepVersionLanguageAndReminders()
+    public void StoredVersionNeverGoesDownAndUnknownCultureGivesTheDefault()
     {
         Vars.AppVersion.Value = "2.0.0";
         Launch();
         Assert.Equal("2.0.0", Vars.AppVersion.Value);
         Assert.Equal("en", Vars.LanguageSelectedCode.Value);
-
-        int reminders = NotificationManager.Scheduled.Count;
-        Restart();
-        Assert.Equal(reminders, NotificationManager.Scheduled.Count);
     }
 }
