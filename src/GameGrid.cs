@@ -54,7 +54,7 @@ public class GameGrid : MonoBehaviour
     /// </summary>
     public void InitializeLevel(int level, bool show)
     {
-        bool tutorial = GamePlay.Instance != null && GamePlay.Instance.IsTutorial;
+        bool tutorial = GamePlay.Instance.IsTutorial;
         var levels = tutorial ? GameSettings.Instance.levelsForTutorials : GameSettings.Instance.levels;
         this.level = levels[level];
         levelNum = level;
@@ -75,11 +75,6 @@ public class GameGrid : MonoBehaviour
             allCells.Add(Instantiate(cellTemplate, cellTemplate.transform.parent));
 
         var grid = GameSettings.Instance.gridSettings.Find(g => g.w == w && g.h == h);
-        if (grid == null)
-        {
-            Debug.LogError(string.Format("No grid settings for {0}x{1}", w, h));
-            grid = new GameSettings.GridSettings() { w = w, h = h, s = 150, sp = 10, topO = 0 };
-        }
 
         // Cells are anchored to the top centre of their parent: rows go down from topO and the
         // columns are centred horizontally.
@@ -115,7 +110,7 @@ public class GameGrid : MonoBehaviour
     void ColorCells(bool tutorial)
     {
         int count = activeCells.Count;
-        int shifted = Math.Max(0, Math.Min(level.cc, count));
+        int shifted = Math.Min(level.cc, count);
 
         var order = new List<int>();
         for (int i = 0; i < count; i++)
@@ -163,7 +158,7 @@ public class GameGrid : MonoBehaviour
         if (OnGameCellClick != null)
             OnGameCellClick(cell);
 
-        if (completed || activeCells.Count == 0)
+        if (completed)
             return;
 
         int colorId = activeCells[0].ColorId;
@@ -207,13 +202,6 @@ public class GameGrid : MonoBehaviour
             OnGridAnimationBegin();
         if (OnGridAnimationUpdate != null)
             OnGridAnimationUpdate(0f);
-
-        // A coroutine cannot run on an inactive object, so the cells are shown at once.
-        if (!gameObject.activeInHierarchy)
-        {
-            ShowCellsSkipAnimation();
-            return;
-        }
         StartCoroutine(iShowCells());
     }
 
