@@ -131,7 +131,6 @@ public class LocalizationManager : MonoBehaviour
 
     public static void ChangeLanguage(string langCode)
     {
-        Vars.LanguageSelectedCode.Value = langCode;
         LanguageManager.Instance.ChangeLanguage(langCode);
     }
 

@@ -69,6 +69,7 @@ public class ViewSettings : MonoView<ViewSettings> {
     /// Changing the language also closes the list and restores the main settings layout.
     /// </summary>
     public void OnLanguageSelect(string langCode) {
+        Vars.LanguageSelectedCode.Value = langCode;
         LocalizationManager.ChangeLanguage(langCode);
         btnLanguages.gameObject.SetActive(true);
         goTopHorizontal.SetActive(true);
