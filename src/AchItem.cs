@@ -91,6 +91,8 @@ public class AchItem : MonoBehaviour
         }
 
         txtValue.text = string.Format("{0}/{1}", currentLevel, achievement.v);
+        progress.maxValue = achievement.v;
+        progress.value = currentLevel;
     }
 
     int daysInGame

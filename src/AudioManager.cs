@@ -25,7 +25,8 @@ public class AudioManager : MonoBehaviour {
                 musicSource.clip = tSource;
                 musicSource.Play();
             }
-            // Pitch glides over 3 s from its current value.
+            // Pitch glides over 3 s from its current value; a glide still running stops first.
+            StopAllCoroutines();
             StartCoroutine(iDoPitch(musicSource.pitch, pitch, 3f));
         }
     }

@@ -200,7 +200,7 @@ public class BoostItem : MonoBehaviour
         txtName.text = LocalizationManager.LocalizedText(item.n);
         if (txtDecs != null)
         {
-            txtDecs.text = LocalizationManager.LocalizedText(item.d).Replace("*", item.v.ToString());
+            txtDecs.text = LocalizationManager.LocalizedText(item.d).Replace("*", (item.t == GameSettings.BoosterType.Time ? "+" : "") + item.v.ToString());
         }
 
     }

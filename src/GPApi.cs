@@ -87,15 +87,15 @@ public class GPApi : MonoBehaviour
 
     public static void SubmitAchievevementUseBooster()
     {
-        // One booster use reports progress 1 to all three tier ids at once, so every tier counts
-        // the same use.
-        Social.ReportProgress("ACHIEVEMENT_USE_10_BOOSTERS_ID", 1, (bool b) =>
+        // One booster use adds one step to all three tier ids at once, so every tier counts the
+        // same use.
+        PlayGamesPlatform.Instance.IncrementAchievement("ACHIEVEMENT_USE_10_BOOSTERS_ID", 1, (bool b) =>
         {
         });
-        Social.ReportProgress("ACHIEVEMENT_USE_100_BOOSTERS_ID", 1, (bool b) =>
+        PlayGamesPlatform.Instance.IncrementAchievement("ACHIEVEMENT_USE_100_BOOSTERS_ID", 1, (bool b) =>
         {
         });
-        Social.ReportProgress("ACHIEVEMENT_USE_1000_BOOSTERS_ID", 1, (bool b) =>
+        PlayGamesPlatform.Instance.IncrementAchievement("ACHIEVEMENT_USE_1000_BOOSTERS_ID", 1, (bool b) =>
         {
         });
     }

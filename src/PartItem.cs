@@ -37,6 +37,11 @@ public class PartItem : MonoBehaviour {
         SmartLocalization.LanguageManager.Instance.OnChangeLanguage += OnChangeLanguage;
     }
 
+    void OnDisable()
+    {
+        SmartLocalization.LanguageManager.Instance.OnChangeLanguage -= OnChangeLanguage;
+    }
+
     void OnChangeLanguage(LanguageManager thisLanguageManager)
     {
     }
@@ -96,6 +101,7 @@ public class PartItem : MonoBehaviour {
                     List<int> purchasedItems = new List<int>(Vars.TreePurchasedItems);
                     purchasedItems.Add(itemId);
                     Vars.TreePurchasedItems = purchasedItems.ToArray();
+                    purchasedItemsCount++;
                 }
                 break;
         }

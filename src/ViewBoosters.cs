@@ -74,8 +74,9 @@ public class ViewBoosters : MonoView<ViewBoosters>
         if (ApplyDirectrlyAfterPurchase(booster)) //booster should be applyed right after purchase
             return true;
 
-        // With no free button, the booster is not stored and false is returned.
-        if (stackBtns.Count == 0)
+        // With no free button and no held booster of its type to stack onto, the booster is not
+        // stored and false is returned.
+        if (stackBtns.Count == 0 && !allBoosters.Exists(b => b.boost.t == booster.t))
             return false;
 
         // A booster of a type already held stacks onto that entry, raising both the amount and its
@@ -141,12 +142,12 @@ public class ViewBoosters : MonoView<ViewBoosters>
 
         for(int i = 0; i<allBoosters.Count; i++)
         {
-            int captured = i;
+            BtnBooster captured = allBoosters[i];
 
 			allBoosters[i].btn.gameObject.SetActive(true);
             // Clears old listeners so repeated Show calls do not stack handlers.
             allBoosters[i].btn.onClick.RemoveAllListeners();
-            allBoosters[i].btn.onClick.AddListener( () => OnBoosterClick(allBoosters[captured].boost) );
+            allBoosters[i].btn.onClick.AddListener( () => OnBoosterClick(captured.boost) );
         }
     }
 

@@ -16,7 +16,7 @@ public class ViewPause : MonoView<ViewPause> {
 
     protected override void Awake() {
         // The inspector colours are read before base.Awake so the toggles can restore them later.
-        // The "off" look of both buttons uses btnMusic's disabled colour.
+        // Each button's "off" look is its own disabled colour.
         cMusic = btnMusic.GetComponent<Image>().color;
         cSound = btnSound.GetComponent<Image>().color;
         base.Awake();
@@ -24,7 +24,7 @@ public class ViewPause : MonoView<ViewPause> {
 
     public void OnBntSoundClick() {
         Vars.isSoundOn.Value = Vars.isSoundOn.Value == false;
-        btnSound.GetComponent<Image>().color = Vars.isSoundOn.Value == true ? cSound : btnMusic.colors.disabledColor;
+        btnSound.GetComponent<Image>().color = Vars.isSoundOn.Value == true ? cSound : btnSound.colors.disabledColor;
         AudioManager.Instance.SoundToggle();
     }
 
@@ -62,7 +62,7 @@ public class ViewPause : MonoView<ViewPause> {
         // The colours are refreshed on every Show because ViewSettings changes the same Vars while
         // this view is hidden.
         btnMusic.GetComponent<Image>().color = Vars.isMusicOn.Value == true ? cMusic : btnMusic.colors.disabledColor;
-        btnSound.GetComponent<Image>().color = Vars.isSoundOn.Value == true ? cSound : btnMusic.colors.disabledColor;
+        btnSound.GetComponent<Image>().color = Vars.isSoundOn.Value == true ? cSound : btnSound.colors.disabledColor;
         base.Show();
         txtLevel.text = string.Format("{0}", GamePlay.Instance.LevelNum);
     }

@@ -26,6 +26,8 @@ public class ViewSettings : MonoView<ViewSettings> {
             var texts = btn.GetComponentsInChildren<Text>(true);
             for (var i = 0; i < texts.Length; ++i) texts[i].text = string.Format(lang.nativeName);
         }
+        // The template is hidden after cloning, so only the language buttons show.
+        langBtn.gameObject.SetActive(false);
 
         btnLanguages.onClick.AddListener(OnBtnLanguageClick);
 
@@ -42,7 +44,7 @@ public class ViewSettings : MonoView<ViewSettings> {
         scrollRectLangs.gameObject.SetActive(false);
         btnMusic.GetComponent<Image>().color = Vars.isMusicOn.Value == true ? cMusic : btnMusic.colors.disabledColor;
         // The colours are refreshed on every Show because ViewPause changes the same Vars.
-        btnSound.GetComponent<Image>().color = Vars.isSoundOn.Value == true ? cSound : btnMusic.colors.disabledColor;
+        btnSound.GetComponent<Image>().color = Vars.isSoundOn.Value == true ? cSound : btnSound.colors.disabledColor;
         base.Show();
     }
 
@@ -54,7 +56,7 @@ public class ViewSettings : MonoView<ViewSettings> {
 
     public void OnBtnSoundClick() {
         Vars.isSoundOn.Value = Vars.isSoundOn.Value == false;
-        btnSound.GetComponent<Image>().color = Vars.isSoundOn.Value == true ? cSound : btnMusic.colors.disabledColor;
+        btnSound.GetComponent<Image>().color = Vars.isSoundOn.Value == true ? cSound : btnSound.colors.disabledColor;
         AudioManager.Instance.SoundToggle();
     }
 

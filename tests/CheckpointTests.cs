@@ -1,5 +1,7 @@
 using System.Globalization;
 using System.Linq;
+using GooglePlayGames;
+using UnityEngine.UI;
 using Xunit;
 
 public class CheckpointTests : GameTest
@@ -63,6 +65,7 @@ public class CheckpointTests : GameTest
         Wait(2);
         Tap("Game/Boosters/Container/Booster3");
         Assert.Equal("3/3", Text("Game/Boosters/Container/Progress/Text"));
+        Assert.Equal(2, PlayGamesPlatform.Instance.Achievements["ACHIEVEMENT_USE_10_BOOSTERS_ID"]);
         var group = Cells.GroupBy(c => c.ColorId).OrderByDescending(g => g.Count()).First().ToList();
         int old = group[0].ColorId;
         TapCell(group[0]);
@@ -98,6 +101,7 @@ public class CheckpointTests : GameTest
         Wait(2);
         Tap(Cp + "FirTree/BtnBuy");
         Assert.Equal("200", Text(Cp + "FirTree/BtnBuy/Normal"));
+        Assert.Equal(1, Actions.Find(Cp + "FirTree/Progress").GetComponent<Slider>().value);
         Assert.Equal(new[] { 0 }, Vars.TreePurchasedItems);
         Tap(Cp + "BtnPlay");
         Wait(2);

@@ -121,6 +121,7 @@ public class ScreenTests : GameTest
         Tap(Gear);
         Tap(Set + "BtnLanguages");
         Assert.Equal(new[] { "English", "Español" }, new[] { 1, 2 }.Select(k => Text(Lang + k + "/Normal")));
+        Assert.False(Shown(Set + "Languages/List/Lang"));
         Tap(Lang + "2");
         Assert.False(Shown(Set + "Languages"));
         Assert.Equal("es", Vars.LanguageSelectedCode.Value);

@@ -19,7 +19,7 @@ namespace GooglePlayGames
 
         public static PlayGamesPlatform Instance => instance ?? (instance = new PlayGamesPlatform());
 
-        /// <summary>HOST: the last progress reported for each achievement id.</summary>
+        /// <summary>HOST: the last progress reported, or the steps added up, for each achievement id.</summary>
         public IReadOnlyDictionary<string, double> Achievements => achievements;
 
         /// <summary>HOST: the last score reported to each leaderboard id.</summary>
@@ -55,6 +55,13 @@ namespace GooglePlayGames
             if (authenticated)
                 achievements[achievementID] = progress;
             Report("ReportProgress " + achievementID + " = " + progress, callback);
+        }
+
+        public void IncrementAchievement(string achievementID, int steps, Action<bool> callback)
+        {
+            if (authenticated)
+                achievements[achievementID] = (achievements.TryGetValue(achievementID, out double done) ? done : 0) + steps;
+            Report("IncrementAchievement " + achievementID + " by " + steps, callback);
         }
 
         public void ReportScore(long score, string board, Action<bool> callback)

@@ -206,8 +206,7 @@ public class ViewTopPanel : MonoView<ViewTopPanel> {
     }
 
     public void AnimateAddTimeAndAdd(float secondsToAdd, Action onComplete = null) {
-        // Repeat calls are ignored while isAnimating. This method never clears the flag; only the
-        // last tween of AnimateAddScore resets it.
+        // Repeat calls are ignored while isAnimating; the flag clears when the seconds land.
         if (isAnimating)
             return;
         isAnimating = true;
@@ -230,6 +229,7 @@ public class ViewTopPanel : MonoView<ViewTopPanel> {
                 // the animation.
                 GamePlay.Instance.AddTime(secondsToAdd);
                 txtAddTime.gameObject.SetActive(false);
+                isAnimating = false;
                 if (onComplete != null)
                     onComplete();
 
