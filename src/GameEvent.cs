@@ -151,8 +151,6 @@ public static class GameEvent {
         }
 
         var list = new System.Collections.Generic.List<int>(Vars.ShopPurchasedItems);
-        var sss = string.Empty;
-        list.ForEach(delegate(int i) { sss += i.ToString() + "\t"; });
         // Buying the same item twice records its id only once, but the effect below is still added
         // on every purchase.
         if (!list.Contains(item.i))

@@ -286,7 +286,6 @@ public class GamePlay : MonoBehaviour
             {
                 nId = gls[m_LevelNum].mm;
             }
-            int newColorId = cId;
             // oldColorId is captured before any SetColor, because the loop below compares each
             // cell against it while cells, the clicked one included, change color.
             int oldColorId = cell.ColorId;
@@ -299,7 +298,7 @@ public class GamePlay : MonoBehaviour
                 gameGrid.ActiveCells.ForEach(c =>
                 {
                     if (c.ColorId == oldColorId)
-                        c.SetColor(newColorId, nId, true);
+                        c.SetColor(cId, nId, true);
                 });
             }
             else

@@ -14,7 +14,7 @@ public class ViewAchievements : MonoView<ViewAchievements>
     {
         for (int i = 0; i < GameSettings.Instance.achievements.Count; i++)
         {
-            AchItem obj = Instantiate(achObj, achObj.transform.parent, true) as AchItem;
+            AchItem obj = Instantiate(achObj, achObj.transform.parent, true);
             obj.Init(GameSettings.Instance.achievements[i]);
             achievements.Add(obj);
         }

@@ -24,7 +24,7 @@ public class ViewSettings : MonoView<ViewSettings> {
             // Each listener captures its own loop lang, so every button selects its own language.
             btn.onClick.AddListener(() => OnLanguageSelect(lang.languageCode));
             var texts = btn.GetComponentsInChildren<Text>(true);
-            for (var i = 0; i < texts.Length; ++i) texts[i].text = string.Format(lang.nativeName);
+            for (var i = 0; i < texts.Length; ++i) texts[i].text = lang.nativeName;
         }
         // The template is hidden after cloning, so only the language buttons show.
         langBtn.gameObject.SetActive(false);
