@@ -149,8 +149,8 @@ public class GamePlay : MonoBehaviour
         m_finished = true;
         m_FieldClicked = false;
 
-        int offset = GameSettings.Instance.colors[cell.ColorId].r;
-        int r = offset;
+        int cellReward = GameSettings.Instance.colors[cell.ColorId].r;
+        int r = cellReward;
         switch (GameSettings.Instance.colors[cell.ColorId].ct)
         {
             case GameSettings.CurrencyType.Coin:
@@ -167,7 +167,7 @@ public class GamePlay : MonoBehaviour
 
         // Follow-up events wait for the score animation. m_finished is already true, so clicks are
         // ignored in the meantime.
-        MonoView<ViewTopPanel>.Instance.AnimateAddScore(cell, GameSettings.Instance.colors[cell.ColorId].ct, offset, r, () =>
+        MonoView<ViewTopPanel>.Instance.AnimateAddScore(cell, GameSettings.Instance.colors[cell.ColorId].ct, cellReward, r, () =>
         {
             CheckCompleteSessionAchievement();
             GPApi.SubmitAchievevementCompleteLevel();
@@ -184,10 +184,10 @@ public class GamePlay : MonoBehaviour
         m_finished = true;
         m_FieldClicked = false;
 
-        int offset = GameSettings.Instance.colors[cell.ColorId].r;
+        int cellReward = GameSettings.Instance.colors[cell.ColorId].r;
         // The combo reward is r times the number of active cells with that color. For example, r =
         // 3 with 12 matching cells gives 36.
-        int r = offset * gameGrid.ActiveCells.FindAll(c => c.ColorId == cell.ColorId).Count;
+        int r = cellReward * gameGrid.ActiveCells.FindAll(c => c.ColorId == cell.ColorId).Count;
         switch (GameSettings.Instance.colors[cell.ColorId].ct)
         {
             case GameSettings.CurrencyType.Coin:
@@ -199,7 +199,7 @@ public class GamePlay : MonoBehaviour
                 break;
         }
 
-        MonoView<ViewTopPanel>.Instance.AnimateAddScore(cell, GameSettings.Instance.colors[cell.ColorId].ct, offset, r, () =>
+        MonoView<ViewTopPanel>.Instance.AnimateAddScore(cell, GameSettings.Instance.colors[cell.ColorId].ct, cellReward, r, () =>
         {
             GameEvent.OnScoreUpdate.Invoke(Vars.CoinsTotal.Value);
             GameEvent.OnDiamondsUpdate.Invoke(Vars.DiamondsTotal.Value);
@@ -212,8 +212,8 @@ public class GamePlay : MonoBehaviour
         m_finished = true;
         m_FieldClicked = false;
 
-        int offset = GameSettings.Instance.colors[cell.ColorId].r;
-        int r = offset;
+        int cellReward = GameSettings.Instance.colors[cell.ColorId].r;
+        int r = cellReward;
         switch (GameSettings.Instance.colors[cell.ColorId].ct)
         {
             case GameSettings.CurrencyType.Coin:
@@ -225,7 +225,7 @@ public class GamePlay : MonoBehaviour
                 break;
         }
 
-        MonoView<ViewTopPanel>.Instance.AnimateAddScore(cell, GameSettings.Instance.colors[cell.ColorId].ct, offset, r, () =>
+        MonoView<ViewTopPanel>.Instance.AnimateAddScore(cell, GameSettings.Instance.colors[cell.ColorId].ct, cellReward, r, () =>
         {
             GameEvent.OnScoreUpdate.Invoke(Vars.CoinsTotal.Value);
             GameEvent.OnDiamondsUpdate.Invoke(Vars.DiamondsTotal.Value);
